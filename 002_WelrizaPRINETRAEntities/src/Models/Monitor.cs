@@ -14,7 +14,13 @@ namespace Welriza.PRINETRA.Entities.Models
         Red = 3,
         Black = 4,
         Grey = 5,
-        Blue = 6
+        Blue = 6,
+        OnTime = Green,
+        Poor = Yellow,
+        FailedChecking = Red,
+        NotChecked = Black,
+        OutOfDate = Grey,
+        SeemsNotFunctional = Blue
     }
 
     public class UnitEntity

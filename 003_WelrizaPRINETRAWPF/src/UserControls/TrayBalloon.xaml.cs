@@ -48,7 +48,7 @@ namespace Welriza.PRINETRA.WPF.UserControls
             InitializeComponent();
 
             //make sure to handle tray balloon close events  
-            Hardcodet.Wpf.TaskbarNotification.TaskbarIcon.AddBalloonClosingHandler(this, OnBalloonClosing);
+            H.NotifyIcon.TaskbarIcon.AddBalloonClosingHandler(this, OnBalloonClosing);
         }
 
         /// <summary>  
@@ -68,7 +68,7 @@ namespace Welriza.PRINETRA.WPF.UserControls
         {
             // Assumes the balloon is hosted by a TaskbarIcon; otherwise icon is null and this call
             // throws.
-            Hardcodet.Wpf.TaskbarNotification.TaskbarIcon icon = Hardcodet.Wpf.TaskbarNotification.TaskbarIcon.GetParentTaskbarIcon(this);
+            H.NotifyIcon.TaskbarIcon icon = H.NotifyIcon.TaskbarIcon.GetParentTaskbarIcon(this);
             icon.CloseBalloon(); //hide popup when icon is clicked  
         }
 
@@ -81,7 +81,7 @@ namespace Welriza.PRINETRA.WPF.UserControls
             if (isClosing) return;
 
             //icon work-around: resetting the tray balloon's lifetime  
-            Hardcodet.Wpf.TaskbarNotification.TaskbarIcon icon = Hardcodet.Wpf.TaskbarNotification.TaskbarIcon.GetParentTaskbarIcon(this);
+            H.NotifyIcon.TaskbarIcon icon = H.NotifyIcon.TaskbarIcon.GetParentTaskbarIcon(this);
             // Hovering restarts the balloon's close timer so it stays open while the pointer is
             // over it.
             icon.ResetBalloonCloseTimer();
@@ -124,7 +124,7 @@ namespace Welriza.PRINETRA.WPF.UserControls
             // Brings the restored window to the front.
             Application.Current.MainWindow.Activate();
 
-            Hardcodet.Wpf.TaskbarNotification.TaskbarIcon icon = Hardcodet.Wpf.TaskbarNotification.TaskbarIcon.GetParentTaskbarIcon(this);
+            H.NotifyIcon.TaskbarIcon icon = H.NotifyIcon.TaskbarIcon.GetParentTaskbarIcon(this);
             icon.CloseBalloon(); //hide popup when icon is clicked 
 
             // Looks only in the monitors currently shown, so a monitor hidden by the search filter

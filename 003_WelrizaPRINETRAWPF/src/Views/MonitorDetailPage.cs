@@ -2,6 +2,7 @@
 
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.DataVisualization.Charting;
 using Welriza.PRINETRA.Business.Helpers;
 using Welriza.PRINETRA.Entities.Models;
 using Welriza.PRINETRA.Business.Managers;
@@ -64,6 +65,26 @@ namespace Welriza.PRINETRA.WPF.Views
         private void Window_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             InitMeasurements();
+        }
+
+
+        /// <summary>
+        /// Draws the monitor's response-time history; on failure the chart is left as it was.
+        /// </summary>
+        private void InitMeasurements()
+        {
+            var response = MonitorManager.GetMeasurements(_monitor.id);
+            if (response.IsSuccess)
+            {
+                historyChartYAxisLabel.Text = _monitor.unitEntity.Value;
+                historyChart.Series.Clear();
+                historyChart.Series.Add(new LineSeries
+                {
+                    ItemsSource = response.Data,
+                    IndependentValuePath = "Completed",
+                    DependentValuePath = "ResponseTime"
+                });
+            }
         }
     }
 }

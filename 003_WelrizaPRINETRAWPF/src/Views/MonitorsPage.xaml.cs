@@ -224,10 +224,10 @@ namespace Welriza.PRINETRA.WPF.Views
 
             OpenPopups = new List<TrayPopup>();
 
-            // Down, Pending and Concerning all raise an alert; any other status does not.
-            var monitorsWithErrorStatus = monitorsResult.Where(m => m.monitorStatus == MonitorStatus.Down
-                                                       || m.monitorStatus == MonitorStatus.Pending
-                                                       || m.monitorStatus == MonitorStatus.Concerning);
+            // FailedChecking, OutOfDate and Poor all raise an alert; any other status does not.
+            var monitorsWithErrorStatus = monitorsResult.Where(m => m.monitorStatus == MonitorStatus.FailedChecking
+                                                       || m.monitorStatus == MonitorStatus.OutOfDate
+                                                       || m.monitorStatus == MonitorStatus.Poor);
 
             foreach (var monitor in monitorsWithErrorStatus)
             {

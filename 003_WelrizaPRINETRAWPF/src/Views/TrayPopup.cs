@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
+using System.Windows.Navigation;
 using Welriza.PRINETRA.Business.Helpers;
 using Welriza.PRINETRA.Entities.Models;
 using Welriza.PRINETRA.WPF.Views;

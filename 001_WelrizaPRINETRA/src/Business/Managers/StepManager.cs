@@ -22,7 +22,7 @@ namespace Welriza.PRINETRA.Business.Managers
         /// </summary>
         public static GenericResponse<List<Step>> GetSteps(int resultId, string unitEntity = null)
         {
-            var response = ServiceCaller.CallService<List<Step>>($"/steps?resultid={resultId}", null, HttpMethod.Get, UserAccount.AccessToken);
+            var response = ServiceCaller.CallService<List<Step>>($"steps?resultid={resultId}", null, HttpMethod.Get, UserAccount.AccessToken);
             if (unitEntity != null && response.Data != null)
             {
                 foreach (var step in response.Data)
