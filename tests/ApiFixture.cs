@@ -5,7 +5,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using System.Threading;
-using Welriza.PRINETRA.Helpers;
+using Welriza.PRINETRA.Business.Helpers;
 using Xunit;
 
 namespace Welriza.PRINETRA.Tests
@@ -20,7 +20,7 @@ namespace Welriza.PRINETRA.Tests
 
         public ApiFixture()
         {
-            var url = Configuration.Instance.GetSetting("apiURL");
+            var url = Constants.API_URL;
             var api = typeof(ApiFixture).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>()
                 .Single(a => a.Key == "PrinetraApi").Value;
             var startInfo = new ProcessStartInfo("dotnet");
