@@ -1,5 +1,9 @@
 using System;
 using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Welriza.PRINETRA.Business.Helpers;
 using Welriza.PRINETRA.Business.Managers;
 using Welriza.PRINETRA.Entities.Models;
 using Xunit;
@@ -94,6 +98,51 @@ namespace Welriza.PRINETRA.Tests
 
             Assert.False(response.IsSuccess);
             Assert.Equal("Logga in igen!", response.ErrorMessage);
+        }
+
+        [Fact]
+        public void WhenEvenANewTokenIsRefusedTheCallIsTriedOnceMoreAndTheUserAskedToSignIn()
+        {
+            var apiUrl = Constants.API_URL;
+            var url = $"http://localhost:{new Uri(apiUrl).Port + 1}/";
+            var requests = 0;
+            using (var listener = new System.Net.HttpListener())
+            {
+                listener.Prefixes.Add(url);
+                listener.Start();
+                // Issues a token at each sign-in and refuses every other call.
+                Task.Run(() =>
+                {
+                    while (true)
+                    {
+                        var context = listener.GetContext();
+                        Interlocked.Increment(ref requests);
+                        if (context.Request.Url.AbsolutePath == "/oauth/token")
+                        {
+                            var body = Encoding.UTF8.GetBytes("{\"access_token\":\"ny\"}");
+                            context.Response.OutputStream.Write(body, 0, body.Length);
+                        }
+                        else
+                        {
+                            context.Response.StatusCode = 401;
+                        }
+                        context.Response.Close();
+                    }
+                });
+                Constants.API_URL = url;
+                try
+                {
+                    var response = MonitorManager.GetMonitors();
+
+                    Assert.False(response.IsSuccess);
+                    Assert.Equal("Logga in igen!", response.ErrorMessage);
+                    Assert.Equal(3, requests);
+                }
+                finally
+                {
+                    Constants.API_URL = apiUrl;
+                }
+            }
         }
     }
 }

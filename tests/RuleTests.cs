@@ -61,7 +61,7 @@ namespace Welriza.PRINETRA.Tests
         }
 
         [Fact]
-        public void SettingsFallBackThrowOnRequestAndReadBackWhatIsSaved()
+        public void SettingsFallBackThrowOnRequestReadBackWhatIsSavedAndSkipComments()
         {
             var configuration = Configuration.Instance;
             Assert.Equal("standard", configuration.GetSetting("saknas", "standard"));
@@ -76,6 +76,12 @@ namespace Welriza.PRINETRA.Tests
                 Assert.Equal("30", configuration.GetSetting("monitorOffsetMinutes", true));
                 configuration.ClearConfig();
                 Assert.Equal("45", configuration.GetSetting("monitorOffsetMinutes", true));
+
+                File.WriteAllText(path, original.Replace("<appSettings>", "<appSettings><!-- kommentar -->")
+                    .Replace("</configuration>", "<rum type=\"generic\"><!-- kommentar --><room key=\"1\" roomNumber=\"A1001\" /></rum></configuration>"));
+                configuration.ClearConfig();
+                Assert.Equal("30", configuration.GetSetting("monitorOffsetMinutes", true));
+                Assert.Equal("A1001", configuration.GenericSettings["rum"]["1"]["roomNumber"]);
             }
             finally
             {

@@ -130,10 +130,10 @@ namespace Welriza.PRINETRA.Helpers
             var appSettings = doc
                 .Element("configuration")
                 .Element("appSettings")
-                .DescendantNodes();
+                .Descendants();
 
-            // The cast throws if appSettings holds comments or text nodes, and Add throws on a
-            // duplicate key; nested elements are also taken as descendants.
+            // Comments are skipped, and Add throws on a duplicate key; nested elements are also
+            // taken as descendants.
             foreach (XElement item in appSettings)
             {
                 toReturn.Add(item.Attribute("key").Value, item.Attribute("value").Value);
@@ -156,7 +156,7 @@ namespace Welriza.PRINETRA.Helpers
                 toReturn.Add(element.Name.ToString(), new Dictionary<string, Dictionary<string, string>>());
                 // Every descendant of a generic section needs a key attribute, or this throws; the
                 // key attribute is also copied into the attribute dictionary.
-                foreach (XElement node in element.DescendantNodes())
+                foreach (XElement node in element.Descendants())
                 {
                     var attributes = node.Attributes();
                     Dictionary<string, string> attributeDictionary = new Dictionary<string, string>();

@@ -56,7 +56,7 @@ namespace Welriza.PRINETRA.Business.Helpers
             }
             return auth;
         }
-        public static GenericResponse<T> CallService<T>(string service, object postContent, HttpMethod method, string accessToken)
+        public static GenericResponse<T> CallService<T>(string service, object postContent, HttpMethod method, string accessToken, bool isRetry = false)
         {
             var response = new GenericResponse<T>();
             using (HttpClient client = new HttpClient())
@@ -101,13 +101,13 @@ namespace Welriza.PRINETRA.Business.Helpers
                     else if (httpResponse.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         //access token har gått ut, har automatisk inlogg
-                        var auth = Authenticate(UserAccount.Username, UserAccount.Password);
+                        var auth = isRetry ? new Auth() : Authenticate(UserAccount.Username, UserAccount.Password);
                         if (!String.IsNullOrEmpty(auth.access_token))
                         {
                             UserAccount.AccessToken = auth.access_token;
                             // The retry uses the new token, not the accessToken argument, which
-                            // may be stale.
-                            return CallService<T>(service, postContent, method, UserAccount.AccessToken);
+                            // may be stale; a 401 to the retry asks the user to sign in again.
+                            return CallService<T>(service, postContent, method, UserAccount.AccessToken, true);
                         }
                         // IsSuccess is set false on every failure path here; success relies on the
                         // GenericResponse default.

@@ -42,9 +42,8 @@ namespace Welriza.PRINETRA.Business.Managers
                 for (int i = response.Data.Count - 1; i >= 0; i--)
                 {
                     var monitor = response.Data[i];
-                    // Indexing results[0] throws if a monitor arrives with an empty results list;
-                    // only a null first entry is dropped.
-                    if (monitor.results[0] == null)
+                    // A monitor with an empty results list, or a null first entry, is dropped.
+                    if (monitor.results.FirstOrDefault() == null)
                     {
                         response.Data.RemoveAt(i);
                         continue;
