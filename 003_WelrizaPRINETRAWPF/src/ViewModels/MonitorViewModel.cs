@@ -30,8 +30,8 @@ namespace Welriza.PRINETRA.WPF.ViewModels
         #region Methods
 
         /// <summary>
-        /// Computed from monitors when read. Setting Monitors does not raise a notification for
-        /// this property, so a binding to it does not refresh.
+        /// Computed from monitors when read; setting Monitors raises a notification for this
+        /// property too.
         /// </summary>
         public Visibility ShowNoResult
         {
@@ -86,6 +86,7 @@ namespace Welriza.PRINETRA.WPF.ViewModels
                 // raises nothing.
                 monitors = value;
                 OnPropertyChanged("Monitors");
+                OnPropertyChanged("ShowNoResult");
             }
         } 
 

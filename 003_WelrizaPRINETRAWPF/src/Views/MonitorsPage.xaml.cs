@@ -179,13 +179,14 @@ namespace Welriza.PRINETRA.WPF.Views
 
         private void FilterMonitorsAndUpdateUI()
         {
-            // With an empty or whitespace-only search, the full list is shown.
-            List<Monitor> filteredMonitors = _monitors;
+            // With an empty or whitespace-only search, the full list is shown; before a fetch has
+            // given a list, an empty one.
+            List<Monitor> filteredMonitors = _monitors ?? new List<Monitor>();
 
             if (!string.IsNullOrWhiteSpace(textBox_search.Text))
             {
                 // Case-insensitive substring match on the name, e.g. "web" matches "MyWebsite".
-                filteredMonitors = _monitors.Where(x => x.name.IndexOf(textBox_search.Text, StringComparison.InvariantCultureIgnoreCase) >= 0).ToList();
+                filteredMonitors = filteredMonitors.Where(x => x.name.IndexOf(textBox_search.Text, StringComparison.InvariantCultureIgnoreCase) >= 0).ToList();
             }
 
             (DataContext as MonitorViewModel).Monitors = filteredMonitors;
@@ -268,9 +269,14 @@ namespace Welriza.PRINETRA.WPF.Views
                 Popup_MonitorInfo.IsOpen = true;
 
                 var monitor = (Monitor)listViewItem.DataContext;
-                // Only the first entry in results is used, so a monitor with no results would
-                // throw here.
+                // Only the first entry in results is used; GetMonitors drops monitors without one.
                 var result = await StepManager.GetStepsAsync(monitor.results[0].id, null);
+                // When the fetch gives no steps, the popup stays empty.
+                if (result.Data == null)
+                {
+                    Popup_Loader.Visibility = Visibility.Collapsed;
+                    return;
+                }
 
                 int sum = 0;
                 foreach (var step in result.Data)
@@ -307,7 +313,7 @@ namespace Welriza.PRINETRA.WPF.Views
         {
             userMonitors = MonitorManager.GetUserMonitors().Data;
             // Hidden rather than Collapsed, so the header layout keeps the button's space.
-            UserMonitorsButton.Visibility = userMonitors.Count > 0 ? Visibility.Visible : Visibility.Hidden;
+            UserMonitorsButton.Visibility = userMonitors?.Count > 0 ? Visibility.Visible : Visibility.Hidden;
         }
 
         void UserMonitorsButton_Click(object sender, RoutedEventArgs e)
