@@ -78,12 +78,12 @@ namespace Welriza.PRINETRA.WPF.Views
         /// Dispatcher. Each monitor id must already be a key in MonitorAndResultHistoryDictionary
         /// or the lookup throws.
         /// </summary>
-        void GetMonotorHistoryMeasurements(List<Monitor> monitors)
+        void GetMonitorHistoryMeasurements(List<Monitor> monitors)
         {
 
             foreach (var monitor in monitors)
             {
-                var measurements = MonitorManager.GetMeasurements(monitor.id, 6).Data;
+                var measurements = MonitorManager.GetMeasurements(monitor.id, MonitorManager.HistoryValuesLimit).Data;
 
                 var monitorAndResultHistory = MonitorManager.MonitorAndResultHistoryDictionary[monitor.id];
                 monitorAndResultHistory.Measurements = new Dictionary<int, Measurement>(measurements.Count);
@@ -172,7 +172,7 @@ namespace Welriza.PRINETRA.WPF.Views
                 var monitors = (DataContext as MonitorViewModel).Monitors;
                 await Task.Run(() =>
                 {
-                    GetMonotorHistoryMeasurements(monitors);
+                    GetMonitorHistoryMeasurements(monitors);
                 });
             }
         }

@@ -10,7 +10,7 @@ namespace Welriza.PRINETRA.Business.Helpers
         {
             // BaseDirectory ends with a separator, so plain concatenation yields a path such as
             // bin\Images.
-            var path = Path.Combine(new[] { System.AppDomain.CurrentDomain.BaseDirectory + @"Images" });
+            var path = System.AppDomain.CurrentDomain.BaseDirectory + "Images";
             if (!string.IsNullOrWhiteSpace(subDir))
             {
                 path = Path.Combine(path, subDir);
